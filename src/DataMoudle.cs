@@ -270,13 +270,14 @@ namespace NumMagicCube
             preTime = DateTime.Now.Ticks;
         }
         /// <summary>
-        /// Only clears the mark set by timeSet, so the next call does nothing until timeSet runs
-        /// again.
+        /// Shows the milliseconds since timeSet in a message box and clears the mark, so the next
+        /// call does nothing until timeSet runs again.
         /// </summary>
         public static void showCostTime()
         {
             if (preTime != 0)
             {
+                MessageBox.Show("耗时" + (DateTime.Now.Ticks - preTime) / TimeSpan.TicksPerMillisecond + "毫秒");
                 preTime = 0;
             }
 
