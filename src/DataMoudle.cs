@@ -133,7 +133,7 @@ namespace NumMagicCube
                     string[] t = line.Split('*');
                     // A repeated key makes Add throw. The catch then ends the whole read, and
                     // pairs added before that point stay in the dictionary.
-                    if (t != null && t[0] != null && t[1] != null)
+                    if (t != null && t[0] != null && t.Length > 1)
                     {
                         prvcCityData.Add(t[0], t[1]);
                         if (!result)
