@@ -79,12 +79,13 @@ namespace NumMagicCube
         public void RegionDataMergesTheValidSegmentsOfEveryFile()
         {
             Directory.CreateDirectory(regionDir);
-            File.WriteAllLines(Path.Combine(regionDir, "a.txt"), new[] { "1$Beijing$1380013$x", "2$Beijing$138001$x", "3$Beijing$2380013$x", "4$Tianjin" });
+            File.WriteAllLines(Path.Combine(regionDir, "a.txt"), new[] { "1$Tianjin", "2$Beijing$1380013$x", "3$Beijing$138001$x", "4$Beijing$2380013$x", "5$Guangzhou$1330020$x" });
             File.WriteAllLines(Path.Combine(regionDir, "b.txt"), new[] { "1$Beijing$1380013$x", "2$Shanghai$1390021$x" });
             File.WriteAllText(Path.Combine(regionDir, "c.txt"), "");
             DataMoudle.initRegionData();
-            Assert.Equal(2, DataMoudle.regionData.Count);
+            Assert.Equal(3, DataMoudle.regionData.Count);
             Assert.Equal(new[] { "1380013" }, DataMoudle.regionData["Beijing"]);
+            Assert.Equal(new[] { "1330020" }, DataMoudle.regionData["Guangzhou"]);
             Assert.Equal(new[] { "1390021" }, DataMoudle.regionData["Shanghai"]);
         }
 
@@ -92,7 +93,7 @@ namespace NumMagicCube
         public void WriteFileFromListReplacesTheFile()
         {
             string file = Path.Combine(dir, "out.txt");
-            File.WriteAllLines(file, new[] { "1", "2", "3", "4" });
+            File.WriteAllLines(file, new[] { "13000130000", "13100131000", "13200132000" });
             Assert.True(DataMoudle.WriteFileFromList(file, new List<string> { "13800138000", "13900139000" }));
             Assert.Equal(new[] { "13800138000", "13900139000" }, File.ReadAllLines(file));
         }
