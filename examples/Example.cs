@@ -39,18 +39,18 @@ namespace NumMagicCube
             string[] names = { "cmmc", "cutc", "ctc" };
             string[] tags = { DataMoudle.cmmc, DataMoudle.cutc, DataMoudle.ctc };
             Regex phoneRgx = DataMoudle.getRgxByIsPhoneNum();
-            string[] lines = File.ReadAllLines(args[0], Encoding.Default);
+            List<string> phones = new List<string>();
+            foreach (string line in File.ReadAllLines(args[0], Encoding.Default))
+            {
+                if (phoneRgx.IsMatch(line))
+                {
+                    phones.Add(line);
+                }
+            }
             for (int i = 0; i < names.Length; i++)
             {
                 Regex tagRgx = new Regex(DataMoudle.getNumTagPattern(tags[i]));
-                List<string> nums = new List<string>();
-                foreach (string line in lines)
-                {
-                    if (phoneRgx.IsMatch(line) && tagRgx.IsMatch(line))
-                    {
-                        nums.Add(line);
-                    }
-                }
+                List<string> nums = phones.FindAll(tagRgx.IsMatch);
                 string fName = Path.Combine(outDir, names[i] + ".txt");
                 if (DataMoudle.WriteFileFromList(fName, nums))
                 {
