@@ -131,9 +131,8 @@ namespace NumMagicCube
                 while (line != null)
                 {
                     string[] t = line.Split('*');
-                    // A repeated key makes Add throw. The catch then ends the whole read, and
-                    // pairs added before that point stay in the dictionary.
-                    if (t != null && t[0] != null && t.Length > 1)
+                    // Lines without '*' are skipped, and a repeated key keeps its first value.
+                    if (t != null && t[0] != null && t.Length > 1 && !prvcCityData.ContainsKey(t[0]))
                     {
                         prvcCityData.Add(t[0], t[1]);
                         if (!result)

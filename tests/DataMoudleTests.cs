@@ -62,7 +62,7 @@ namespace NumMagicCube
         [Fact]
         public void PrvcCityDataReadsEachPairOfAddDat()
         {
-            File.WriteAllLines(Path.Combine(dir, "add.dat"), new[] { "1380013*Beijing", "", "1390021*Shanghai" }, Encoding.Default);
+            File.WriteAllLines(Path.Combine(dir, "add.dat"), new[] { "1380013*Beijing", "", "1380013*Tianjin", "1390021*Shanghai" }, Encoding.Default);
             Assert.True(DataMoudle.initPrvcCityData());
             Assert.Equal(2, DataMoudle.prvcCityData.Count);
             Assert.Equal("Beijing", DataMoudle.prvcCityData["1380013"]);
