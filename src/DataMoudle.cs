@@ -121,13 +121,13 @@ namespace NumMagicCube
         public static bool initPrvcCityData()
         {
             FileStream dataFs = null;
-            StreamReader branchReader = null;
+            StreamReader fileReader = null;
             bool result = false;
             try
             {
                 dataFs = File.Open(prvcCityFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                branchReader = new StreamReader(dataFs, Encoding.Default);
-                string line = branchReader.ReadLine();
+                fileReader = new StreamReader(dataFs, Encoding.Default);
+                string line = fileReader.ReadLine();
                 while (line != null)
                 {
                     string[] t = line.Split('*');
@@ -140,16 +140,16 @@ namespace NumMagicCube
                             result = true;
                         }
                     }
-                    line = branchReader.ReadLine();
+                    line = fileReader.ReadLine();
                 }
             }
             catch (Exception)
             {}
             finally
             {
-                if (branchReader != null)
+                if (fileReader != null)
                 {
-                    branchReader.Close();
+                    fileReader.Close();
                 }
                 if (dataFs != null)
                 {
