@@ -33,7 +33,7 @@ namespace NumMagicCube
         #endregion
         public static void initSetting()
         {
-            string outerMagic8InitFilePath = System.IO.Directory.GetParent(System.Environment.SystemDirectory).FullName + "\\" + setFileName;
+            string outerMagic8InitFilePath = Directory.GetParent(Environment.SystemDirectory).FullName + "\\" + setFileName;
             
             FileInfo outerSetFinfo = new FileInfo(outerMagic8InitFilePath);
             IniFile iniFile = getINIFile();
@@ -246,17 +246,17 @@ namespace NumMagicCube
             // Example: "C:\Windows" becomes "C:" + "\" + "\Windows", so the returned path is
             // "C:\\Windows\\MagicPhoneNum.INI" with doubled separators.
             str = str.Substring(0, str.IndexOf(":") + 1) + "\\" + str.Substring(str.IndexOf("\\"));
-            return new IniFile(str + "\\\\" + DataMoudle.setFileName);
+            return new IniFile(str + "\\\\" + setFileName);
         }
        
         public static void writeSetting(string section,string keyName,string val)
         {
-            IniFile settingFile = DataMoudle.getINIFile();
+            IniFile settingFile = getINIFile();
             settingFile.IniWriteValue(section, keyName, val);
         }
         public static void writeAllNumTag()
         {
-            IniFile settingFile = DataMoudle.getINIFile();
+            IniFile settingFile = getINIFile();
             settingFile.IniWriteValue(NumTagSection, "pre2", pre2);
             settingFile.IniWriteValue(NumTagSection, "cmmc", cmmc);
             settingFile.IniWriteValue(NumTagSection, "cutc", cutc);
